@@ -5,10 +5,8 @@ internal class Card {
     public string Make;
     public int Index;
     public string Name;
-    public Card() {
-    }
     public override string ToString() {
         // Decoded separators go between the fields.
-        return string.Concat(new object[]{Make, TextCodec.Decode("q8k="), Index, TextCodec.Decode("q8pp"), Name});
+        return Make + TextCodec.Decode("q8k=") + Index + TextCodec.Decode("q8pp") + Name;
     }
 }
