@@ -42,46 +42,46 @@ class MainForm : Form
         MaximizeBox = false;
         StartPosition = FormStartPosition.CenterScreen;
         int y = 10;
-        lblStrata = L(TextCodec.Decode(""), 12, y, 616, 34);
+        lblStrata = AddLabel(TextCodec.Decode(""), 12, y, 616, 34);
         y += 40;
 
-        GroupBox grpFix = G(TextCodec.Decode(""), y, 92);
+        GroupBox grpFix = AddGroup(TextCodec.Decode(""), y, 92);
         y += 100;
         lblV620 = new Label { Left = 12, Top = 22, Width = 590, Height = 20 };
         grpFix.Controls.Add(lblV620);
-        btnOn = B(TextCodec.Decode(""), 12, 48, 190, grpFix);
+        btnOn = AddButton(TextCodec.Decode(""), 12, 48, 190, grpFix);
         btnOn.Click += (s, e) => Patch(TextCodec.Decode(""));
-        btnOff = B(TextCodec.Decode(""), 210, 48, 190, grpFix);
+        btnOff = AddButton(TextCodec.Decode(""), 210, 48, 190, grpFix);
         btnOff.Click += (s, e) => Patch(TextCodec.Decode(""));
-        btnEngine = B(TextCodec.Decode(""), 408, 48, 190, grpFix);
+        btnEngine = AddButton(TextCodec.Decode(""), 408, 48, 190, grpFix);
         btnEngine.Click += (s, e) => GetEngine();
 
-        GroupBox grpGpu = G(TextCodec.Decode("ucRpiFAOrEfrwizBlDudcx36WvmFMpVHB6BQ5I5u33kFuQnniQ=="), y, 58);
+        GroupBox grpGpu = AddGroup(TextCodec.Decode("ucRpiFAOrEfrwizBlDudcx36WvmFMpVHB6BQ5I5u33kFuQnniQ=="), y, 58);
         y += 66;
         rAuto = new RadioButton { Text = TextCodec.Decode(""), Left = 12, Top = 24, Width = 250 };
         rAmd = new RadioButton { Text = TextCodec.Decode("yqcNiGQHt0Dw"), Left = 280, Top = 24, Width = 120 };
         rNv = new RadioButton { Text = TextCodec.Decode(""), Left = 420, Top = 24, Width = 140 };
         grpGpu.Controls.AddRange(new Control[] { rAuto, rAmd, rNv });
 
-        GroupBox grpCards = G(TextCodec.Decode(""), y, 220);
+        GroupBox grpCards = AddGroup(TextCodec.Decode(""), y, 220);
         y += 228;
         chkAll = new CheckBox { Text = TextCodec.Decode(""), Left = 12, Top = 22, Width = 220, Checked = true };
         chkAll.CheckedChanged += (s, e) => list.Enabled = !chkAll.Checked;
         grpCards.Controls.Add(chkAll);
-        btnFind = B(TextCodec.Decode(""), 450, 18, 150, grpCards);
+        btnFind = AddButton(TextCodec.Decode(""), 450, 18, 150, grpCards);
         btnFind.Click += (s, e) => FindCards();
         list = new CheckedListBox { Left = 12, Top = 52, Width = 588, Height = 158, CheckOnClick = true, Enabled = false };
         grpCards.Controls.Add(list);
 
-        btnSave = B(TextCodec.Decode(""), 12, y, 300, this);
+        btnSave = AddButton(TextCodec.Decode(""), 12, y, 300, this);
         btnSave.Height = 34;
         btnSave.Click += (s, e) => Save();
-        btnRestart = B(TextCodec.Decode(""), 328, y, 300, this);
+        btnRestart = AddButton(TextCodec.Decode(""), 328, y, 300, this);
         btnRestart.Height = 34;
         btnRestart.Click += (s, e) => Restart();
         y += 42;
 
-        lblWhen = L(TextCodec.Decode(""), 12, y, 616, 112);
+        lblWhen = AddLabel(TextCodec.Decode(""), 12, y, 616, 112);
         lblWhen.ForeColor = Color.FromArgb(150, 60, 0);
         y += 116;
 
@@ -94,19 +94,19 @@ class MainForm : Form
         Shown += (s, e) => LoadState();
     }
 
-    Label L(string text, int x, int y, int w, int h) {
+    Label AddLabel(string text, int x, int y, int w, int h) {
         Label label = new Label { Text = text, Left = x, Top = y, Width = w, Height = h };
         Controls.Add(label);
         return label;
     }
 
-    GroupBox G(string text, int y, int h) {
+    GroupBox AddGroup(string text, int y, int h) {
         GroupBox box = new GroupBox { Text = text, Left = 12, Top = y, Width = 616, Height = h };
         Controls.Add(box);
         return box;
     }
 
-    Button B(string text, int x, int y, int w, Control parent) {
+    Button AddButton(string text, int x, int y, int w, Control parent) {
         Button button = new Button { Text = text, Left = x, Top = y, Width = w, Height = 30 };
         parent.Controls.Add(button);
         return button;
